@@ -3,18 +3,13 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using FarseerPhysics;
-using FarseerPhysics.Common;
 using FarseerPhysics.Dynamics;
-using FarseerPhysics.DebugView;
-using FarseerPhysics.Controllers;
 using FarseerPhysics.Factories;
-using FarseerPhysics.Common.Decomposition;
 #endregion
 
 namespace AngryPig
