@@ -197,8 +197,8 @@ namespace AngryPig
             // The position is scaled along the line from the pivot, so the direction is kept and
             // only the distance changes.
             Vector2 distance = PivitPoint - position;
-            // If the mouse is exactly on the pivot, the length is zero and this division gives
-            // NaN.
+            if (distance == Vector2.Zero)
+                return PivitPoint;
             float factor = MathHelper.Clamp(distance.Length(), 10f, 60f) / distance.Length();
             distance.X *= factor;
             distance.Y *= factor;
@@ -323,9 +323,7 @@ namespace AngryPig
                         piecevelocity.Y *= 8;
                         bricks.Remove(impulse.BodyA);
                         world.RemoveBody(impulse.BodyA);
-                        // This branch places the pieces at the launcher's position, not at the
-                        // brick's.
-                        pieceArray[i].Position = impulse.BodyB.Position;
+                        pieceArray[i].Position = impulse.BodyA.Position;
                         pieceArray[i].Restitution = 0.2f;
                         pieceArray[i].Friction = 0.8f;
                         pieceArray[i].Rotation = range;
