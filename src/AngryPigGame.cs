@@ -287,7 +287,7 @@ namespace AngryPig
                        // starting rotation and a fast spin.
                        int range = randomy.Next(-10, 10);
                        float yaxis = randomx.Next(-10000, 10000) / 1000f;
-                       float xaxis = randomx.Next((int)(-Math.Sqrt(100f-(yaxis*yaxis)))*1000, (int)(Math.Sqrt(Math.Sqrt(100f - (yaxis * yaxis))*1000)))/1000f;
+                       float xaxis = randomx.Next((int)(-Math.Sqrt(100f-(yaxis*yaxis)))*1000, (int)(Math.Sqrt(100f - (yaxis * yaxis)))*1000)/1000f;
                        Vector2 piecevelocity = new Vector2(xaxis, yaxis);
                        piecevelocity.Normalize();
                        piecevelocity.X *= 8;
@@ -305,7 +305,7 @@ namespace AngryPig
                        ro.Size = new Vector2(brickPiece1.Width / 2, brickPiece1.Height / 2);
                        pieceArray[i].UserData = ro;
                        brickPiece.Add(pieceArray[i]);
-                       pieceArray[i].ApplyForce(piecevelocity);
+                       pieceArray[i].LinearVelocity = piecevelocity;
                     }
                 }
                 if (pig == impulse.BodyB && bricks.Contains(impulse.BodyA))
@@ -316,7 +316,7 @@ namespace AngryPig
                     {
                         int range = randomy.Next(-10, 10);
                         float yaxis = randomx.Next(-10000, 10000) / 1000f;
-                        float xaxis = randomx.Next((int)(-Math.Sqrt(100f - (yaxis * yaxis))) * 1000, (int)(Math.Sqrt(Math.Sqrt(100f - (yaxis * yaxis)) * 1000))) / 1000f;
+                        float xaxis = randomx.Next((int)(-Math.Sqrt(100f - (yaxis * yaxis))) * 1000, (int)(Math.Sqrt(100f - (yaxis * yaxis))) * 1000) / 1000f;
                         Vector2 piecevelocity = new Vector2(xaxis, yaxis);
                         piecevelocity.Normalize();
                         piecevelocity.X *= 8;
@@ -334,7 +334,7 @@ namespace AngryPig
                         ro.Size = new Vector2(brickPiece1.Width / 2, brickPiece1.Height / 2);
                         pieceArray[i].UserData = ro;
                         brickPiece.Add(pieceArray[i]);
-                        pieceArray[i].ApplyForce(piecevelocity);
+                        pieceArray[i].LinearVelocity = piecevelocity;
                     }
                 }
 

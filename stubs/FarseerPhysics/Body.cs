@@ -26,6 +26,7 @@ namespace FarseerPhysics.Dynamics
         public Vector2 Position { get { return Physics.Position; } set { Physics.Position = value; } }
         public float Rotation { get { return Physics.Rotation; } set { Physics.Rotation = value; } }
         public float AngularVelocity { set { Physics.AngularVelocity = value; } }
+        public Vector2 LinearVelocity { set { Physics.LinearVelocity = value; } }
         public bool Awake { get { return Physics.Awake; } }
         public object UserData { get; set; }
 
@@ -46,6 +47,5 @@ namespace FarseerPhysics.Dynamics
         }
 
         public void ApplyLinearImpulse(Vector2 impulse) { Physics.ApplyLinearImpulse(impulse); }
-        public void ApplyForce(Vector2 force) { Physics.ApplyForce(force); }
     }
 }
