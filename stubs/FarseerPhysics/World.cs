@@ -54,14 +54,12 @@ namespace FarseerPhysics.Dynamics
                 PositionIterations = Settings.PositionIterations,
                 TOIVelocityIterations = Aether.Settings.TOIVelocityIterations,
                 TOIPositionIterations = Aether.Settings.TOIPositionIterations,
-                AutoClearForces = false,
+                AutoClearForces = true,
             };
             Physics.Step(dt, ref iterations);
             foreach (var report in reports)
                 ContactManager.PostSolve?.Invoke(new Contact(), report);
             reports.Clear();
-            // Forces are cleared after the reports, so a force applied in PostSolve moves nothing.
-            Physics.ClearForces();
         }
     }
 }
