@@ -23,7 +23,7 @@ namespace AngryPig
     public class AngryPigGame : Microsoft.Xna.Framework.Game
     {
         // Constants
-        static readonly Vector2 PivitPoint = new Vector2(70f, 385f);
+        static readonly Vector2 PivotPoint = new Vector2(70f, 385f);
         const float BirdSize = 30f;
         const float PigSize = 30f;
         /// <summary>
@@ -171,7 +171,7 @@ namespace AngryPig
             // The launcher stays static while it waits at the pivot, so gravity and hits cannot
             // move it until it is released.
             pig.BodyType = BodyType.Static;
-            pig.Position = PivitPoint * ViewToPhysics;
+            pig.Position = PivotPoint * ViewToPhysics;
             pig.Restitution = 0.2f;
             pig.Friction = 0.8f;
 
@@ -191,18 +191,18 @@ namespace AngryPig
 
         // Clamp the bird position to be
         // no more than 60px and no less than
-        // 10px away from the pivit
+        // 10px away from the pivot
         Vector2 ClampPosition(Vector2 position)
         {
             // The position is scaled along the line from the pivot, so the direction is kept and
             // only the distance changes.
-            Vector2 distance = PivitPoint - position;
+            Vector2 distance = PivotPoint - position;
             if (distance == Vector2.Zero)
-                return PivitPoint;
+                return PivotPoint;
             float factor = MathHelper.Clamp(distance.Length(), 10f, 60f) / distance.Length();
             distance.X *= factor;
             distance.Y *= factor;
-            return PivitPoint - distance; 
+            return PivotPoint - distance; 
         }
 
         protected override void Update(GameTime gameTime)
@@ -230,7 +230,7 @@ namespace AngryPig
 
                 // The impulse points from the launcher back toward the pivot, so a longer pull
                 // gives a stronger shot; a 60 px pull gives a 6 unit impulse.
-                Vector2 force = PivitPoint - pig.Position * PhysicsToView;
+                Vector2 force = PivotPoint - pig.Position * PhysicsToView;
 
                 pig.ApplyLinearImpulse(force * 0.1f);
                 
@@ -241,7 +241,7 @@ namespace AngryPig
             if ((mouse.LeftButton == ButtonState.Released && pig.BodyType == BodyType.Dynamic && (!pig.Awake || IsOutsideBounds(pig.Position * PhysicsToView))) || Keyboard.GetState().IsKeyDown(Keys.Space))
             {
 
-                pig.Position = PivitPoint * ViewToPhysics;
+                pig.Position = PivotPoint * ViewToPhysics;
                 pig.BodyType = BodyType.Static;
             }
             //END RESET CODE
