@@ -31,7 +31,7 @@ namespace AngryPig
         /// position becomes 8 m in the world.
         /// </summary>
         const float PhysicsToView = 50f;
-        const float ViewToPhysics = 1f / 50f;
+        const float ViewToPhysics = 1f / PhysicsToView;
         /// <summary>
         /// Size of the shared pool of brick pieces; every shattered brick reuses these same bodies
         /// instead of creating new ones.
@@ -58,7 +58,7 @@ namespace AngryPig
         /// The pool is created once in LoadContent, and each shatter moves these bodies to the
         /// broken brick and makes them dynamic again.
         /// </summary>
-        Body[] pieceArray = new Body[20];
+        Body[] pieceArray = new Body[MAX_SIZE];
         LevelInfo level;
         World world;
         List<Body> bricks = new List<Body>();
