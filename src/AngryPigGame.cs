@@ -220,7 +220,6 @@ namespace AngryPig
             }
 
 
-            //ATTACH_CODE
             if (mouse.LeftButton == ButtonState.Released && mouseStateLastFrame.LeftButton == ButtonState.Pressed && pig.BodyType == BodyType.Static)
             {
                 // Positions are clamped in pixels first and then converted, so the 10 to 60 px
@@ -236,15 +235,12 @@ namespace AngryPig
                 
 
             }
-            //END ATTACH CODE
-            //RESET CODE
             if ((mouse.LeftButton == ButtonState.Released && pig.BodyType == BodyType.Dynamic && (!pig.Awake || IsOutsideBounds(pig.Position * PhysicsToView))) || Keyboard.GetState().IsKeyDown(Keys.Space))
             {
 
                 pig.Position = PivotPoint * ViewToPhysics;
                 pig.BodyType = BodyType.Static;
             }
-            //END RESET CODE
             mouseStateLastFrame = mouse;
 
             // The step is capped at 1/30 s, so a long frame slows the simulation down rather than
