@@ -347,7 +347,6 @@ namespace AngryPig
 
         protected override void Draw(GameTime gameTime)
         {
-            MouseState mouse = Mouse.GetState();
             GraphicsDevice.Clear(Color.CornflowerBlue);
             spriteBatch.Begin();
             //Draws background
