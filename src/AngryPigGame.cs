@@ -275,15 +275,15 @@ namespace AngryPig
                 // brick was.
                 if (pig == impulse.BodyA && bricks.Contains(impulse.BodyB))
                 {
-                   Random randomx = new Random();
-                   Random randomy = new Random();
+                   Random randomDirection = new Random();
+                   Random randomRotation = new Random();
                    for (int i = 0; i < MAX_SIZE; i++)
                    {
                        // Each piece gets a random direction scaled to a length of 8, a random
                        // starting rotation and a fast spin.
-                       int range = randomy.Next(-10, 10);
-                       float yaxis = randomx.Next(-10000, 10000) / 1000f;
-                       float xaxis = randomx.Next((int)(-Math.Sqrt(100f-(yaxis*yaxis)))*1000, (int)(Math.Sqrt(100f - (yaxis * yaxis)))*1000)/1000f;
+                       int rotation = randomRotation.Next(-10, 10);
+                       float yaxis = randomDirection.Next(-10000, 10000) / 1000f;
+                       float xaxis = randomDirection.Next((int)(-Math.Sqrt(100f-(yaxis*yaxis)))*1000, (int)(Math.Sqrt(100f - (yaxis * yaxis)))*1000)/1000f;
                        Vector2 piecevelocity = new Vector2(xaxis, yaxis);
                        piecevelocity.Normalize();
                        piecevelocity.X *= 8;
@@ -293,7 +293,7 @@ namespace AngryPig
                        pieceArray[i].Position = impulse.BodyB.Position;
                        pieceArray[i].Restitution = 0.2f;
                        pieceArray[i].Friction = 0.8f;
-                       pieceArray[i].Rotation = range;
+                       pieceArray[i].Rotation = rotation;
                        pieceArray[i].AngularVelocity = 100.0f;
                        pieceArray[i].BodyType = BodyType.Dynamic;
                        OrientedBox ro = new OrientedBox();
@@ -306,13 +306,13 @@ namespace AngryPig
                 }
                 if (pig == impulse.BodyB && bricks.Contains(impulse.BodyA))
                 {
-                    Random randomx = new Random();
-                    Random randomy = new Random();
+                    Random randomDirection = new Random();
+                    Random randomRotation = new Random();
                     for (int i = 0; i < MAX_SIZE; i++)
                     {
-                        int range = randomy.Next(-10, 10);
-                        float yaxis = randomx.Next(-10000, 10000) / 1000f;
-                        float xaxis = randomx.Next((int)(-Math.Sqrt(100f - (yaxis * yaxis))) * 1000, (int)(Math.Sqrt(100f - (yaxis * yaxis))) * 1000) / 1000f;
+                        int rotation = randomRotation.Next(-10, 10);
+                        float yaxis = randomDirection.Next(-10000, 10000) / 1000f;
+                        float xaxis = randomDirection.Next((int)(-Math.Sqrt(100f - (yaxis * yaxis))) * 1000, (int)(Math.Sqrt(100f - (yaxis * yaxis))) * 1000) / 1000f;
                         Vector2 piecevelocity = new Vector2(xaxis, yaxis);
                         piecevelocity.Normalize();
                         piecevelocity.X *= 8;
@@ -322,7 +322,7 @@ namespace AngryPig
                         pieceArray[i].Position = impulse.BodyA.Position;
                         pieceArray[i].Restitution = 0.2f;
                         pieceArray[i].Friction = 0.8f;
-                        pieceArray[i].Rotation = range;
+                        pieceArray[i].Rotation = rotation;
                         pieceArray[i].AngularVelocity = 100.0f;
                         pieceArray[i].BodyType = BodyType.Dynamic;
                         OrientedBox ro = new OrientedBox();
