@@ -353,23 +353,23 @@ namespace AngryPig
             spriteBatch.Draw(background, GraphicsDevice.Viewport.Bounds,Color.White);
 
             //Draws Brick Pieces
-            foreach (var fx in brickPiece)
+            foreach (var body in brickPiece)
             {
                 // The scale maps the texture onto the stored size, so a piece drawn at half the
                 // texture size appears at half scale.
-                spriteBatch.Draw(brickPiece1, fx.Position * PhysicsToView, null, Color.White, fx.Rotation, new Vector2(brickPiece1.Width * 0.5f, brickPiece1.Height * 0.5f), new Vector2(((OrientedBox)fx.UserData).Size.X / brickPiece1.Width, ((OrientedBox)fx.UserData).Size.Y / brickPiece1.Height), SpriteEffects.None, 0f);
+                spriteBatch.Draw(brickPiece1, body.Position * PhysicsToView, null, Color.White, body.Rotation, new Vector2(brickPiece1.Width * 0.5f, brickPiece1.Height * 0.5f), new Vector2(((OrientedBox)body.UserData).Size.X / brickPiece1.Width, ((OrientedBox)body.UserData).Size.Y / brickPiece1.Height), SpriteEffects.None, 0f);
             }
 
             //Draws Level bricks
-            foreach (var fx in bricks)
+            foreach (var body in bricks)
             {
-                spriteBatch.Draw(brickTexture, fx.Position * PhysicsToView, null, Color.White, fx.Rotation, new Vector2(brickTexture.Width * 0.5f, brickTexture.Height * 0.5f), new Vector2(((OrientedBox)fx.UserData).Size.X / brickTexture.Width, ((OrientedBox)fx.UserData).Size.Y / brickTexture.Height), SpriteEffects.None, 0f);
+                spriteBatch.Draw(brickTexture, body.Position * PhysicsToView, null, Color.White, body.Rotation, new Vector2(brickTexture.Width * 0.5f, brickTexture.Height * 0.5f), new Vector2(((OrientedBox)body.UserData).Size.X / brickTexture.Width, ((OrientedBox)body.UserData).Size.Y / brickTexture.Height), SpriteEffects.None, 0f);
             }
 
             //Draws Birds
-            foreach (var fx in birds)
+            foreach (var body in birds)
             {
-                spriteBatch.Draw(birdTexture, fx.Position * PhysicsToView, null, Color.White, fx.Rotation, new Vector2(birdTexture.Width * 0.5f, birdTexture.Height * 0.5f), new Vector2(BirdSize / birdTexture.Width, BirdSize / birdTexture.Height), SpriteEffects.None, 0f);
+                spriteBatch.Draw(birdTexture, body.Position * PhysicsToView, null, Color.White, body.Rotation, new Vector2(birdTexture.Width * 0.5f, birdTexture.Height * 0.5f), new Vector2(BirdSize / birdTexture.Width, BirdSize / birdTexture.Height), SpriteEffects.None, 0f);
             }
             spriteBatch.Draw(pigTexture, pig.Position * PhysicsToView, null, Color.White, pig.Rotation, new Vector2(pigTexture.Width * 0.5f, pigTexture.Height * 0.5f), new Vector2(PigSize / pigTexture.Width, PigSize / pigTexture.Height), SpriteEffects.None, 0f);
             
